@@ -17,9 +17,7 @@ public static class Program {
 		}
 	}
 
-	/// <summary>
-	/// As the first scene does: the object kept across loads, then the menu.
-	/// </summary>
+	/// <summary>As the first scene does: the object kept across loads, then the menu.</summary>
 	public static void start() {
 		Engine.buildScene = build;
 		new GameObject("global").AddComponent<GlobalObject>();
@@ -28,20 +26,21 @@ public static class Program {
 
 	static void build(int scene) {
 		if (scene == 1) {
-			GameObject music = new GameObject("music");
-			music.AddComponent<AudioSource>().clip = new AudioClip { length = 20 };
+			GameObject music = new("music");
+			music.AddComponent<AudioSource>().clip = new() { length = 20 };
 			music.AddComponent<MainMenuMusic>();
-			GameObject arrowObject = new GameObject("arrow");
+			GameObject arrowObject = new("arrow");
 			arrowObject.AddComponent<RectTransform>();
 			UIStageSelectArrow arrow = arrowObject.AddComponent<UIStageSelectArrow>();
 			arrow.offset = 10;
 			arrow.speed = 20;
 			return;
 		}
-		GameObject prefab = new GameObject("bikeParent");
+		GameObject prefab = new("bikeParent");
+		prefab.transform.position = new(0, 1, 0);
 		GameObject bike = child("bike", prefab);
 		bike.AddComponent<Rigidbody2D>();
-		bike.AddComponent<AudioSource>().clip = new AudioClip { length = 1 };
+		bike.AddComponent<AudioSource>().clip = new() { length = 1 };
 		bike.AddComponent<Bike>();
 		child("head", bike).AddComponent<GrannyHead>();
 		// A prefab is an asset, not an object of the scene: it is only cloned.
@@ -50,7 +49,7 @@ public static class Program {
 		gameplay.bikePrefab = prefab;
 		gameplay.bike = ((GameObject) Object.Instantiate(prefab)).GetComponentsInChildren<Bike>()[0];
 
-		GameObject panel = new GameObject("stageCompleted");
+		GameObject panel = new("stageCompleted");
 		panel.SetActive(false);
 		UIStageCompleted completed = panel.AddComponent<UIStageCompleted>();
 		completed.scoresTextsParent = child("scores", panel);
@@ -60,24 +59,22 @@ public static class Program {
 		completed.totalScoreText = child("total", panel).AddComponent<Text>();
 		new GameObject("gui").AddComponent<InGameGUIManager>().stageCompletedPanel = completed;
 
-		GameObject checkpoint = new GameObject("checkpoint") { tag = "Checkpoint" };
-		checkpoint.transform.position = new Vector3(50, 0, 0);
+		GameObject checkpoint = new("checkpoint") { tag = "Checkpoint" };
+		checkpoint.transform.position = new(50, 0, 0);
 		checkpoint.AddComponent<Collider2D>();
-		GameObject jump = new GameObject("jump");
+		GameObject jump = new("jump");
 		jump.AddComponent<Collider2D>();
-		jump.AddComponent<MegaJumpTrigger>().jumpForce = new Vector2(0, 12);
+		jump.AddComponent<MegaJumpTrigger>().jumpForce = new(0, 12);
 		new GameObject("finish") { tag = "Finish" }.AddComponent<Collider2D>();
 	}
 
 	static GameObject child(string name, GameObject parent) {
-		GameObject g = new GameObject(name);
+		GameObject g = new(name);
 		g.transform.parent = parent.transform;
 		return g;
 	}
 
-	/// <summary>
-	/// Runs one command; false when it is unknown or lacks its number or name.
-	/// </summary>
+	/// <summary>Runs one command; false when it is unknown or lacks its number or name.</summary>
 	public static bool run(string line) {
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		Gameplay gameplay = Object.FindObjectOfType<Gameplay>();
@@ -86,12 +83,12 @@ public static class Program {
 			switch (words[0]) {
 				case "load": Application.LoadLevel(int.Parse(words[1])); break;
 				case "trial": Object.FindObjectOfType<GlobalObject>().setTimeTrial(words[1] == "on"); break;
-				case "touch": Input.held = true; Input.mousePosition = new Vector3(float.Parse(words[1]), 0, 0); break;
+				case "touch": Input.held = true; Input.mousePosition = new(float.Parse(words[1]), 0, 0); break;
 				case "release": Input.held = false; Input.lifted = true; Engine.frame(1 / 60f); Input.lifted = false; break;
-				case "tilt": Input.acceleration = new Vector3(float.Parse(words[1]), 0, 0); break;
+				case "tilt": Input.acceleration = new(float.Parse(words[1]), 0, 0); break;
 				case "wait": for (int i = (int) Math.Round(float.Parse(words[1]) * 60); i > 0; i--) Engine.frame(1 / 60f); break;
-				case "hit": gameplay?.getBike().gameObject.GetComponentsInChildren<GrannyHead>()[0].gameObject.SendMessage("OnCollisionEnter2D", new Collision2D()); break;
-				case "enter": gameplay?.getBike().gameObject.SendMessage("OnTriggerEnter2D", Engine.objects.First(g => g.name == words[1]).GetComponent<Collider2D>()); break;
+				case "hit": Object.FindObjectOfType<GrannyHead>()?.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D()); break;
+				case "enter": gameplay?.getBike().gameObject.SendMessage("OnTriggerEnter2D", Engine.objects.Select(g => g.GetComponent<Collider2D>()).First(c => c?.gameObject.name == words[1])); break;
 				case "pause": gameplay?.togglePause(); break;
 				case "sensitivity": gameplay?.setAccelerometerSensitivity(float.Parse(words[1])); break;
 				case "continue": panel?.continueTapped(); break;
@@ -99,7 +96,7 @@ public static class Program {
 				default: return false;
 			}
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException) {
+		catch (Exception e) when (e is FormatException or IndexOutOfRangeException or InvalidOperationException) {
 			return false;
 		}
 		return true;

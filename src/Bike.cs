@@ -27,7 +27,6 @@ public class Bike : MonoBehaviour {
 			return;
 		}
 		this.body.AddForce(new Vector2(this.horizontalAxis * this.acceleration, 0));
-		// The slowing-down sound plays once when the touch is lifted.
 		if (this.horizontalAxis == 0 && this.canPlayDeaccelerate) {
 			this.canPlayDeaccelerate = false;
 			this.sound.Play();
@@ -77,9 +76,7 @@ public class Bike : MonoBehaviour {
 		this.checkpoint = checkpoint;
 	}
 
-	/// <summary>
-	/// The checkpoint's position, or the level start where there is none.
-	/// </summary>
+	/// <summary>The checkpoint's position, or the level start where there is none.</summary>
 	public Vector3 getRespawnPos() {
 		return this.checkpoint != null ? this.checkpoint.transform.position : this.startPos;
 	}

@@ -23,17 +23,13 @@ public static class PlayerPrefsManager {
 		PlayerPrefs.SetFloat("totalTime" + stage, getTotalTimeOfStage(stage) + time);
 	}
 
-	/// <summary>
-	/// Keeps the level's latest time, and its best when lower.
-	/// </summary>
+	/// <summary>Keeps the level's latest time, and its best when lower.</summary>
 	public static void saveRecordOfLevel(int stage, int level, float time) {
 		PlayerPrefs.SetFloat("time" + stage + ":" + level, time);
 		saveRecord("record" + stage + ":" + level, time);
 	}
 
-	/// <summary>
-	/// Keeps the current stage total as the stage's best when lower.
-	/// </summary>
+	/// <summary>Keeps the current stage total as the stage's best when lower.</summary>
 	public static void saveRecordOfStage(int stage) {
 		saveRecord("recordOfStage" + stage, getTotalTimeOfStage(stage));
 	}
@@ -44,18 +40,14 @@ public static class PlayerPrefsManager {
 		}
 	}
 
-	/// <summary>
-	/// Keeps the highest level finished in the stage.
-	/// </summary>
+	/// <summary>Keeps the highest level finished in the stage.</summary>
 	public static void saveLastLevelOfStage(int stage, int level) {
 		if (level > PlayerPrefs.GetInt("lastLevel" + stage)) {
 			PlayerPrefs.SetInt("lastLevel" + stage, level);
 		}
 	}
 
-	/// <summary>
-	/// The latest time of each level, then the stage total as the last entry.
-	/// </summary>
+	/// <summary>The latest time of each level, then the stage total as the last entry.</summary>
 	public static List<string> getCurrentTimesOfStage(int stage, int numOfLevels) {
 		List<string> times = new List<string>();
 		for (int level = 1; level <= numOfLevels; level++) {
@@ -65,9 +57,7 @@ public static class PlayerPrefsManager {
 		return times;
 	}
 
-	/// <summary>
-	/// True only once the purchase has set its key.
-	/// </summary>
+	/// <summary>True only once the purchase has set its key.</summary>
 	public static bool fullVersionIsUnlocked() {
 		return PlayerPrefs.GetInt("fullVersionUnlocked") == 1;
 	}
