@@ -54,6 +54,7 @@ public class Object {
 	public static Object Instantiate(Object original) {
 		GameObject copy = clone((GameObject) original, null);
 		foreach (MonoBehaviour b in copy.GetComponentsInChildren<MonoBehaviour>()) {
+			b.started = false;
 			b.call("Awake");
 		}
 		return copy;
