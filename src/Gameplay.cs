@@ -124,8 +124,9 @@ public class Gameplay : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// No input while crashed, finished or paused.
+		// No input while crashed, finished or paused; tilt reads anew after.
 		if (bike.playerCollided() || hasFinishedLevel || this.isPaused()) {
+			this.lastAcceleration = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
 			return;
 		}
 		

@@ -70,7 +70,7 @@ public class GameTests {
 
 	[Fact]
 	public void tiltTurnsTheBikeByItsChangeTimesTheSensitivity() {
-		run("load 2", "tilt 0.5", "wait 0.02");
+		run("load 2", "tilt 0.4", "wait 0.02", "pause", "tilt 0.5", "wait 0.02", "pause", "wait 0.02");
 		Assert.Equal(0, body.angularVelocity);
 		run("tilt 0.51", "wait 0.02");
 		Assert.Equal(-5.5, body.angularVelocity, 3);
