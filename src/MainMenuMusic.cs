@@ -6,7 +6,7 @@ public class MainMenuMusic : MonoBehaviour {
 	private AudioSource audio;
 	
 	void Start () {
-		this.globalObject = FindObjectOfType<GlobalObject>() as GlobalObject;
+		this.globalObject = FindObjectOfType<GlobalObject>();
 		this.audio = GetComponent<AudioSource>();
 
 		// The full track plays once; after that and on later menu visits it loops from 6.7
