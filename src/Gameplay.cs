@@ -23,8 +23,7 @@ public class Gameplay : MonoBehaviour {
 	/// levels), higher is stage 5.
 	/// </summary>
 	public static int getStage() {
-		int index = Application.loadedLevel;
-		return getStage(index);
+		return getStage(Application.loadedLevel);
 	}
 
 	public static int getStage(int index) {

@@ -31,7 +31,6 @@ public class UIStageCompleted : MonoBehaviour {
 			return;
 		}
 
-        Gameplay gameplay = Gameplay.getSingleton();
         int numOfLevels = Gameplay.getNumOfLevels();
 		List<string> strTimes = PlayerPrefsManager.getCurrentTimesOfStage(Gameplay.getStage(), numOfLevels);
         
